@@ -532,14 +532,14 @@ namespace NinjaTrader.NinjaScript.Strategies
 		            }
 		            else
 		            {
-			            if (High[CurrentBar - i] < Highest_Disparo_Corto)
+			            if (Low[CurrentBar - i] < Highest_Disparo_Corto)
 			            {
 				            if (Lowest_Disparo_Corto == Price_Apertura)
 				            {
 					            Lowest_Disparo_Corto = Highest_Disparo_Corto;
 					            Short_Bar = CurrentBar - i;
 				            }
-				            while (Lowest_Disparo_Corto - Close[CurrentBar - i] > Sico_Step)
+				            while (Lowest_Disparo_Corto - Low[CurrentBar - i] > Sico_Step)
 				            {
 					            Lowest_Disparo_Corto -= Sico_Step;
 					            Short_Bar = CurrentBar - i;
