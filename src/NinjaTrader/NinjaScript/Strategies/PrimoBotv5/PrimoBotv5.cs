@@ -457,18 +457,18 @@ namespace NinjaTrader.NinjaScript.Strategies
 				            if (Highest_Disparo_Largo == Price_Apertura)
 				            {
 					            Highest_Disparo_Largo = Lowest_Disparo_Largo;
-					            Long_Bar = CurrentBar - i;
+					            Long_Bar = i;
 				            }
 				            while (Close[CurrentBar - i] - Highest_Disparo_Largo > Sico_Step)
 				            {
 					            Highest_Disparo_Largo += Sico_Step;
-					            Long_Bar = CurrentBar - i;
+					            Long_Bar = i;
 				            }
 			            }
 			            while (Highest_Disparo_Largo - Low[CurrentBar - i - 1] >= Max_Retroceso)
 			            {
 				            Highest_Disparo_Largo -= Sico_Step;
-				            Long_Bar = CurrentBar - i - 1;
+				            Long_Bar = i + 1;
 			            }
 		            }
 		            else
@@ -478,18 +478,18 @@ namespace NinjaTrader.NinjaScript.Strategies
 				            if (Highest_Disparo_Largo == Price_Apertura)
 				            {
 					            Highest_Disparo_Largo = Lowest_Disparo_Largo;
-					            Long_Bar = CurrentBar - i;
+					            Long_Bar = i;
 				            }
 				            while (High[CurrentBar - i] - Highest_Disparo_Largo > Sico_Step)
 				            {
 					            Highest_Disparo_Largo += Sico_Step;
-					            Long_Bar = CurrentBar - i;
+					            Long_Bar = i;
 				            }
 			            }
 			            while (Highest_Disparo_Largo - Low[CurrentBar - i - 1] >= Max_Retroceso)
 			            {
 				            Highest_Disparo_Largo -= Sico_Step;
-				            Long_Bar = CurrentBar - i - 1;
+				            Long_Bar = i + 1;
 			            }
 		            }
 	            }
@@ -516,18 +516,18 @@ namespace NinjaTrader.NinjaScript.Strategies
 				            if (Lowest_Disparo_Corto == Price_Apertura)
 				            {
 					            Lowest_Disparo_Corto = Highest_Disparo_Corto;
-					            Short_Bar = CurrentBar - i;
+					            Short_Bar = i;
 				            }
 				            while (Lowest_Disparo_Corto - Close[CurrentBar - i] > Sico_Step)
 				            {
 					            Lowest_Disparo_Corto -= Sico_Step;
-					            Short_Bar = CurrentBar - i;
+					            Short_Bar = i;
 				            }
 			            }
 			            while (-Lowest_Disparo_Corto + High[CurrentBar - i - 1] >= Max_Retroceso)
 			            {
 				            Lowest_Disparo_Corto += Sico_Step;
-				            Short_Bar = CurrentBar - i - 1;
+				            Short_Bar = i + 1;
 			            }
 		            }
 		            else
@@ -537,18 +537,18 @@ namespace NinjaTrader.NinjaScript.Strategies
 				            if (Lowest_Disparo_Corto == Price_Apertura)
 				            {
 					            Lowest_Disparo_Corto = Highest_Disparo_Corto;
-					            Short_Bar = CurrentBar - i;
+					            Short_Bar = i;
 				            }
 				            while (Lowest_Disparo_Corto - Low[CurrentBar - i] > Sico_Step)
 				            {
 					            Lowest_Disparo_Corto -= Sico_Step;
-					            Short_Bar = CurrentBar - i;
+					            Short_Bar = i;
 				            }
 			            }
 			            while (High[CurrentBar - i - 1] - Lowest_Disparo_Corto>= Max_Retroceso)
 			            {
 				            Lowest_Disparo_Corto += Sico_Step;
-				            Short_Bar = CurrentBar - i - 1;
+				            Short_Bar = i + 1;
 			            }
 		            }
 	            }
