@@ -894,10 +894,10 @@ namespace NinjaTrader.NinjaScript.Strategies
 	    
 	    private void Cancel_Order()
 	    {
-			Trades_Diarios--;
 		    ATM_Cancel_Status = AtmStrategyCancelEntryOrder(orderId);
 		    if (ATM_Cancel_Status)
 		    {
+			    Trades_Diarios--;
 			    orderId = string.Empty;
 			    atmStrategyId = string.Empty;
 		    }
