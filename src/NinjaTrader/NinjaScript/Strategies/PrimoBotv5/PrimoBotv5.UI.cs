@@ -203,8 +203,7 @@ namespace NinjaTrader.NinjaScript.Strategies
 					              "     Contracts: " + Contracts);
 			        }
 		        }
-
-		        if (GetAtmStrategyMarketPosition(atmStrategyId) == MarketPosition.Long &&
+		        else if (GetAtmStrategyMarketPosition(atmStrategyId) == MarketPosition.Long &&
 		            Current_Price > GetAtmStrategyPositionAveragePrice(atmStrategyId))
 		        {
 			        BreakEven++;
@@ -214,8 +213,7 @@ namespace NinjaTrader.NinjaScript.Strategies
 				        AtmStrategyChangeStopTarget(BreakEven, BreakEven, name, atmStrategyId);
 			        }
 		        }
-
-		        if (GetAtmStrategyMarketPosition(atmStrategyId) == MarketPosition.Short &&
+		        else if (GetAtmStrategyMarketPosition(atmStrategyId) == MarketPosition.Short &&
 		            Current_Price < GetAtmStrategyPositionAveragePrice(atmStrategyId))
 		        {
 			        BreakEven--;
