@@ -206,6 +206,7 @@ namespace NinjaTrader.NinjaScript.Strategies
             if (CurrentBar < 1)
             {
 	            Initial_Position = Account.Get(AccountItem.CashValue, Currency.UsDollar);
+	            Day_Of_Year = Now.DayOfYear;
                 if (BarsPeriod.BarsPeriodType == BarsPeriodType.Minute) Vela_Apertura = Apertura.AddMinutes(BarsPeriod.Value);
                 if (BarsPeriod.BarsPeriodType == BarsPeriodType.Second) Vela_Apertura = Apertura.AddSeconds(BarsPeriod.Value);
 
@@ -273,6 +274,18 @@ namespace NinjaTrader.NinjaScript.Strategies
 			            Disparo = 0;
 			            return;
 					}
+
+            //Nuevo día: reinicia los contadores diarios y la Apertura
+            if (Times[0][0].DayOfYear != Day_Of_Year)
+            {
+	            Day_Of_Year = Times[0][0].DayOfYear;
+	            Trades_Diarios = 0;
+	            Stops = 0;
+	            Total_Stops = 0;
+	            Ganancia_Diaria = 0;
+	            Initial_Position = Account.Get(AccountItem.CashValue, Currency.UsDollar);
+	            Price_Apertura = 0;
+            }
 
             //Máxima cantidad de Trades Diarios
             if (Trades_Diarios >= Dayly_Trades && Disparo == 0)
