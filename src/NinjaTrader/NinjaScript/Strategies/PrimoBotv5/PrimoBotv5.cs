@@ -393,7 +393,7 @@ namespace NinjaTrader.NinjaScript.Strategies
             
             //Close if is Only_Aperture
             if (Is_Apertura && Is_Only_Apertura && !Apertura_Able)
-	            if (Times[0][0].TimeOfDay > Apertura.AddMinutes(BarsPeriod.Value * 2).TimeOfDay)
+	            if (Times[0][0].TimeOfDay > Apertura.AddSeconds(BarsPeriod.Value * 2 * (BarsPeriod.BarsPeriodType == BarsPeriodType.Second ? 1 : 60)).TimeOfDay)
 	            {
 		            Mensaje = "Congela Estrategia por procesar solo la Apertura";
 		            return;
@@ -421,7 +421,7 @@ namespace NinjaTrader.NinjaScript.Strategies
             }
 
             //Compruebo si debo indicar posibilidad de trades en la apertura
-            if (Times[0][0].TimeOfDay == Vela_Apertura.AddMinutes(BarsPeriod.Value).TimeOfDay && Is_Apertura && IsFirstTickOfBar)
+            if (Times[0][0].TimeOfDay == Vela_Apertura.AddSeconds(BarsPeriod.Value * (BarsPeriod.BarsPeriodType == BarsPeriodType.Second ? 1 : 60)).TimeOfDay && Is_Apertura && IsFirstTickOfBar)
             {
 	            Apertura_Able = true;
 	            if (Close[1] > Open[1])
