@@ -203,6 +203,7 @@ namespace NinjaTrader.NinjaScript.Strategies
 					              "     Contracts: " + Contracts);
 			        }
 		        }
+
 		        else if (GetAtmStrategyMarketPosition(atmStrategyId) == MarketPosition.Long &&
 		            Current_Price > GetAtmStrategyPositionAveragePrice(atmStrategyId))
 		        {
@@ -213,6 +214,7 @@ namespace NinjaTrader.NinjaScript.Strategies
 				        AtmStrategyChangeStopTarget(BreakEven, BreakEven, name, atmStrategyId);
 			        }
 		        }
+
 		        else if (GetAtmStrategyMarketPosition(atmStrategyId) == MarketPosition.Short &&
 		            Current_Price < GetAtmStrategyPositionAveragePrice(atmStrategyId))
 		        {
