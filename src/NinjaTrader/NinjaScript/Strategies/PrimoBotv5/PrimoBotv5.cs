@@ -155,7 +155,7 @@ namespace NinjaTrader.NinjaScript.Strategies
                 Dayly_Stops = 25;
                 Dayly_Total_Stops = 100;
                 Min_Offset = 25;
-                Is_Broken = false;;
+                Is_Broken = false;
                 Min_Retroceso = 10;
                 Max_Retroceso = 50;
                 ATM_Name = "30 - 30 + 15 2C";
