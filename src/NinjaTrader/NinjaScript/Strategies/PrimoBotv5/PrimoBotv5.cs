@@ -170,10 +170,10 @@ namespace NinjaTrader.NinjaScript.Strategies
             }
             else if (State == State.DataLoaded)
             {
-				Dispatcher.Invoke((() =>
+				Dispatcher.Invoke(() =>
 				{
 					AddButtons();
-				}));
+				});
             }
             else if (State == State.Transition)
             {
@@ -183,7 +183,7 @@ namespace NinjaTrader.NinjaScript.Strategies
             }
             else if (State == State.Terminated)
             {
-				Dispatcher.Invoke((() =>
+				Dispatcher.Invoke(() =>
 				{
 					if (_tradeButton != null)
 						_tradeButton.Click -= TradeButtonOnClick;
@@ -194,7 +194,7 @@ namespace NinjaTrader.NinjaScript.Strategies
 
 					if (_stackPanel != null)
 						UserControlCollection.Remove(_stackPanel);
-				}));
+				});
 			} 
         }
 
