@@ -959,11 +959,9 @@ namespace NinjaTrader.NinjaScript.Strategies
 		        }
 	        }
 	        
-	        Brush TextColore;
 	        if (State_Line && ChartControl != null)
 	        {
-		        TextColore = Brushes.Yellow;
-		        Draw.TextFixed(this, "FixedMensaje", Times[0][0].ToString("dd/MM/yy HH:mm") + "\tGanancia= " + Ganancia_Diaria.ToString("N2") + "   \tTrades= " + Trades_Diarios.ToString("N0") +" de: "+Dayly_Trades.ToString("N0")+ "   S= " + Total_Stops.ToString("N0") + "   SC= " + Stops.ToString("N0") + "   " + Mensaje, TextPosition.BottomLeft, TextColore, ChartControl.Properties.LabelFont, Brushes.Transparent, Brushes.Transparent, 0);
+		        Draw.TextFixed(this, "FixedMensaje", Times[0][0].ToString("dd/MM/yy HH:mm") + "\tGanancia= " + Ganancia_Diaria.ToString("N2") + "   \tTrades= " + Trades_Diarios.ToString("N0") +" de: "+Dayly_Trades.ToString("N0")+ "   S= " + Total_Stops.ToString("N0") + "   SC= " + Stops.ToString("N0") + "   " + Mensaje, TextPosition.BottomLeft, Brushes.Yellow, ChartControl.Properties.LabelFont, Brushes.Transparent, Brushes.Transparent, 0);
 	        }
         }
 
