@@ -537,7 +537,7 @@ namespace NinjaTrader.NinjaScript.Strategies
 					            Short_Bar = i;
 				            }
 			            }
-			            while (-Lowest_Disparo_Corto + High[CurrentBar - i - 1] >= Max_Retroceso)
+			            while (High[CurrentBar - i - 1] - Lowest_Disparo_Corto >= Max_Retroceso)
 			            {
 				            Lowest_Disparo_Corto += Sico_Step;
 				            Short_Bar = i + 1;
